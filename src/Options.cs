@@ -42,9 +42,8 @@ namespace OutlineTool
                     // Leading and trailing dashes are stripped, so "-s", "--s" and "s" are all the
                     // same key.
                     key = arg.Substring(0, index).Trim().Trim("-".ToCharArray()).ToLower();
-                    // Values, including file paths, are lower-cased, which changes paths on
-                    // case-sensitive file systems.
-                    value = arg.Substring(index + 1).Trim().ToLower();
+                    // Values keep their case: file paths are case-sensitive on some file systems.
+                    value = arg.Substring(index + 1).Trim();
                 }
                 else
                     key = arg.Trim().Trim("-".ToCharArray()).ToLower();

@@ -60,6 +60,7 @@ Examples:
         {
             try {
                 Res.SetLanguage("en");
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                 options = Options.Parse(args);
                 // Registered before Validate so that its error messages reach the console and
                 // respect the -v flag.
@@ -99,9 +100,10 @@ Examples:
                     // The handler runs inside ReadFromFile, so it must be set before that call to
                     // carry the -l choice into the text reader.
                     TextSource.OptionsHandler = HandleTextSourceOptions;
-                    // Parse lower-cases every value, so the name reaches GetEncoding in lower
-                    // case; an unknown name throws and lands in the catch below.
-                    if (!string.IsNullOrEmpty(options.Encoding))
+                    // "auto" leaves the reader's own detection; an unknown name throws and lands
+                    // in the catch below.
+                    if (!string.IsNullOrEmpty(options.Encoding)
+                        && !options.Encoding.Equals("auto", StringComparison.OrdinalIgnoreCase))
                         readOptions = new object[] { Encoding.GetEncoding(options.Encoding) };
                 }
                 OutlineModel outline = new OutlineModel();

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace HandyOutliner
+{
+    // The bookmark tree of a document.
+    public class OutlineModel
+    {
+        public readonly List<OutlineItem> Items = new List<OutlineItem>();
+    }
+}
