@@ -131,27 +131,27 @@ Examples:
                 }
             );
 
-            int length1 = 0;
-            int length2 = 0;
+            int nameLength = 0;
+            int displayNameLength = 0;
             foreach (EncodingInfo enc in encodings)
             {
-                length1 = Math.Max(length1, enc.Name.Length);
-                length2 = Math.Max(length2, enc.DisplayName.Length);
+                nameLength = Math.Max(nameLength, enc.Name.Length);
+                displayNameLength = Math.Max(displayNameLength, enc.DisplayName.Length);
             }
 
             // Seven covers the leading space, the two spaces either side of the bar and the bar
             // itself, plus slack; with names of 12 and display names of 30 the rule is 49 dashes.
-            int col3 = length1 + length2 + 7;
-            string line = new string('-', col3);
+            int lineLength = nameLength + displayNameLength + 7;
+            string line = new string('-', lineLength);
             Console.WriteLine(" List of encodings");
             Console.WriteLine(line);
             // The header label has a leading space, so its bar sits one column left of the bars in
             // the rows below.
-            Console.WriteLine(" Name".PadRight(length1) + "   |  Display Name");
+            Console.WriteLine(" Name".PadRight(nameLength) + "   |  Display Name");
             Console.WriteLine(line);
             foreach (EncodingInfo enc in encodings)
             {
-                string name = enc.Name.PadRight(length1);
+                string name = enc.Name.PadRight(nameLength);
                 Console.WriteLine(" " + name + "  |  " + enc.DisplayName);
             }
             Console.WriteLine(line);
